@@ -1,0 +1,130 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+public class Do_UIManager : MonoBehaviour
+{
+    private Scrollbar s;
+    private bool b = false;
+    public float speed = 1;
+    private Animator animator;
+	public Button nextLevelbtn;
+	public Button againLevelbtn;
+	public Button next, last;
+	//关卡管理
+	private Do_LevelManager level;
+	//失败后弹出的重新开始界面
+	private GameObject againLevel;
+	private Text t;
+	private int t1, t2;
+	//是否已经弹出失败界面
+	private bool _isFail;
+
+	void Start()
+    {
+		t = transform.Find("Text").GetComponent<Text>();
+		againLevel = transform.Find("AgainLevel").gameObject;
+		s = transform.Find("Scrollbar").GetComponent<Scrollbar>();
+        animator = GameObject.Find("Camera").GetComponent<Animator>();
+		level = GameObject.Find("Level").GetComponent<Do_LevelManager>();
+
+		nextLevelbtn.onClick.AddListener(() => { NextLevelbtn(); });
+		againLevelbtn.onClick.AddListener(() => { AgainLevelbtn(); });
+		t2 = PlayerPrefs.GetInt("Do_coin");
+		t1 = t2;
+		t.text = t1.ToString();
+		next.onClick.AddListener(() => { NextLevelbtn(); });
+		last.onClick.AddListener(() => { LastLevelbtn(); });
+	}
+
+    void Update()
+    {
+        // The timer drains only after the first tap of a level.
+        if (Input.GetMouseButtonDown(0)) { b = true; }
+        if (b)
+        {
+            s.size -= speed * Time.deltaTime;
+        }
+
+        // Scrollbar size is clamped to 0..1, so it lands exactly on 0; _isFail limits the fail
+        // panel and ad to one per failure.
+        if (s.size == 0 && !_isFail)
+		{
+			againLevel.SetActive(true);
+			level.SetSpeed();
+			Singleton<AudioManager>.Instance.PlayEffect("失败");
+			Debug.Log("哑铃游戏失败弹出广告");
+			Singleton<UI_ShowAd>.Instance.Show(true);
+			_isFail = true;
+		}
+		ComingTime();
+
+    }
+    public void ComingTime()
+    {
+        // A 0.02 wide window: at 0.05 per second it lasts about 0.4 s, so trigger and heartbeat
+        // fire on several frames.
+        if (s.size < 0.25f && s.size > 0.23f)
+        {
+            animator.SetTrigger("Camera");
+			//播放心率快的声音
+			Singleton<AudioManager>.Instance.PlayEffect("心跳");
+
+		}
+	}
+    public void AddClovkTime(float time)
+    {
+        // Clamped at 1, so adding 1 refills the bar.
+        s.size += time;
+    }
+
+    public void Setspeed(float sd)
+    {
+        speed = sd;
+    }
+    public void NextLevelbtn()
+    {
+		// t1 is coins in this run, t2 the saved total; advancing commits t1, a retry rolls back to
+		// t2.
+		t2 = t1;
+		PlayerPrefs.SetInt("Do_coin", t2);
+		s.size = 1f;
+        b = false;
+        // At 0.05 per second a full bar lasts 20 s without clocks.
+        Setspeed(0.05f);
+		level.NextLevel();
+		_isFail = false;
+	}
+    public void LastLevelbtn()
+    {
+		s.size = 1f;
+		b = false;
+		Setspeed(0.05f);
+		level.LastLevel();
+		_isFail = false;
+	}
+    public void AgainLevelbtn()
+	{
+		t1 = t2;
+		t.text = t1.ToString();
+		b = false;
+		s.size = 1f;
+		againLevel.SetActive(false);
+		level.AgainLevel();
+		_isFail = false;
+    }
+	public void AddText(int xin)
+	{
+		// Coins count only on the furthest level reached, not on replays of earlier ones.
+		if (level.maxLevel <= level.index + 1)
+		{
+			t1 += xin;
+			t.text = t1.ToString();
+		}
+	}
+	//返回游戏入口界面
+	public void Back()
+	{
+		Singleton<AudioManager>.Instance.PlayEffect("按钮");
+		SingletonNormal<SceneMgr>.Instance.LoadNextScene("游戏入口");
+	}
+}

@@ -1,0 +1,79 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Heat level for frying, kept in the range 0 to maxFireSize and shown as that many lit icons.
+/// </summary>
+public class Fry_FireProgress : Singleton<Fry_FireProgress> {
+
+    public Image[] imgs;
+    private int fireSize;
+    public int maxFireSize=5;
+    public int startFireSize=3;
+
+	// Use this for initialization
+	void Start () 
+    {
+        fireSize = startFireSize;
+        ShowFireSize();
+        
+	}
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    public int GetFireSize()
+    {
+        return fireSize;
+    }
+
+    public void AddFire()
+    {
+        Debug.Log("加火减火音效");
+        Singleton<AudioManager>.Instance.PlayEffect("加火减火");
+
+        // The sound plays even when the change is refused. Heat only changes while Fry_Progress
+        // reports waiting.
+        if (!Singleton<Fry_Progress>.Instance.IsWait())
+            return;
+
+        fireSize++;
+        // Capped at the maximum. For example, at 5 with max 5 it stays 5 but still dispatches
+        // ADD_FIRE.
+        fireSize = fireSize > maxFireSize ? maxFireSize : fireSize;
+
+        ShowFireSize();
+        Singleton<Fry_Progress>.Instance.FireSize(fireSize);
+
+        MessageCenter.DispatchMessage("ADD_FIRE");
+    }
+    public void ReduceFire()
+    {
+        Debug.Log("加火减火音效");
+        Singleton<AudioManager>.Instance.PlayEffect("加火减火");
+
+        if (!Singleton<Fry_Progress>.Instance.IsWait())
+            return;
+        fireSize--;
+
+        fireSize = fireSize <= 0 ? 0 : fireSize;
+        ShowFireSize();
+        Singleton<Fry_Progress>.Instance.FireSize(fireSize);
+        MessageCenter.DispatchMessage("REDUCE_FIRE");
+    }
+
+    private void ShowFireSize()
+    {
+        // imgs needs at least maxFireSize entries.
+        for (int i = 0; i < maxFireSize; ++i)
+        {
+            if (i < fireSize)
+                imgs[i].gameObject.SetActive(true);
+            else
+                imgs[i].gameObject.SetActive(false);
+        }
+    }
+}

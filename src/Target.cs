@@ -1,0 +1,69 @@
+using UnityEngine;
+
+public class Target : MonoBehaviour
+{
+    private int index;
+    private Transform left;
+    private Transform right;
+    private Vector3 point;
+    public float rotation = 2;
+    public float speed = 3;
+    private bool bb = true;
+    private UIManager uiManager;
+    void Start()
+    {
+        uiManager = GameObject.Find("Canvas").GetComponent<UIManager>();
+        left = transform.Find("Left");
+        right = transform.Find("Right");
+        // Flips pivot and steps once a second after a 2 s delay.
+        InvokeRepeating("Move", 2, 1);
+    }
+
+    void Update()
+    {
+        // Two overlapping "dumbbell" colliders plus a tap clears the target and adds 0.2 to the
+        // timer.
+        if (index == 2 && Input.GetMouseButtonDown(0))
+        {
+            Debug.Log("消除");
+            uiManager.AddClovkTime(0.2f);
+            Destroy(gameObject);
+        }
+    }
+    public void Move()
+    {
+        if (bb)
+        {
+            rotation = rotation * (-1);
+            point = left.position;
+            bb = false;
+        }
+        else
+        {
+            rotation = rotation * (-1);
+            point = right.position;
+            bb = true;
+        }
+        // Each step turns 2 * 3 = 6 degrees about the new pivot, with the sign alternating.
+        transform.RotateAround(point, new Vector3(0, 0, 1), rotation * speed);
+    }
+
+    public void OnTriggerEnter2D(Collider2D collision)
+    {
+        if (collision.gameObject.tag == "Wall")
+        {
+            rotation = rotation * (-1);
+        }
+        if (collision.gameObject.tag == "dumbbell")
+        {
+            index++;
+        }
+    }
+    void OnTriggerExit2D(Collider2D collision)
+    {
+        if (collision.gameObject.tag == "dumbbell")
+        {
+            index--;
+        }
+    }
+}
