@@ -1,3 +1,4 @@
+using MoveType = Common_Type.MoveType;
 using DG.Tweening;
 using DragonBones;
 using UnityEngine;

@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+// UI 点击监听
+public class EventTriggerListener : EventTrigger
+{
+    public delegate void VoidDelegate(GameObject go);
+    public VoidDelegate onClick;
+
+    public static EventTriggerListener Get(GameObject go)
+    {
+        EventTriggerListener listener = go.GetComponent<EventTriggerListener>();
+        if (listener == null)
+            listener = go.AddComponent<EventTriggerListener>();
+        return listener;
+    }
+
+    public override void OnPointerClick(PointerEventData eventData)
+    {
+        if (onClick != null)
+            onClick(gameObject);
+    }
+}

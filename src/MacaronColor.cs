@@ -1,0 +1,12 @@
+// 马卡龙颜色
+public enum MacaronColor
+{
+    red,
+    orange,
+    yellow,
+    green,
+    blue,
+    purple,
+    pink,
+    white,
+}

@@ -1,0 +1,34 @@
+// Stand-in for the Unity engine (AudioSource, AudioClip): silent; a sound "plays" for its clip's length of Time.time.
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        public float length { get; }
+        public AudioClip(string name, float length = 1f) { this.name = name; this.length = length; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop, mute, playOnAwake = true;
+        public float volume = 1f;
+        bool _playing;
+        float _start, _shotEnd;
+
+        public bool isPlaying => (_playing && clip != null && (loop || Time.time - _start < clip.length)) || Time.time < _shotEnd;
+
+        public void Play()
+        {
+            if (!enabled || !gameObject.activeInHierarchy) { Debug.LogWarning("Can not play a disabled audio source"); return; }
+            _playing = true;
+            _start = Time.time;
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+            if (clip != null && Time.time + clip.length > _shotEnd) _shotEnd = Time.time + clip.length;
+        }
+
+        public void Stop() { _playing = false; _shotEnd = 0f; }
+    }
+}
