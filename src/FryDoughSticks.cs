@@ -34,8 +34,8 @@ public class FryDoughSticks : Common_Item
         Debug.Log("点击油条进锅的音效");
         Singleton<AudioManager>.Instance.PlayEffect("摆放装饰",false);
 
-        // Each tap starts a new one second move, so repeated taps can send MoveComplete more than
-        // once.
+        // A stick that was sent goes into wait: it moves and sends MoveComplete once.
+        state = State.wait;
         transform.DOMove(_traPos.position, 1).onComplete = delegate 
         {
             OnMoveComplete();

@@ -37,12 +37,11 @@ public class Fry_FireProgress : Singleton<Fry_FireProgress> {
 
         // The sound plays even when the change is refused. Heat only changes while Fry_Progress
         // reports waiting.
-        if (!Singleton<Fry_Progress>.Instance.IsWait())
+        // At the cap the size stays and nothing is sent, so the flame keeps to the icons.
+        if (!Singleton<Fry_Progress>.Instance.IsWait() || fireSize >= maxFireSize)
             return;
 
         fireSize++;
-        // Capped at the maximum. For example, at 5 with max 5 it stays 5 but still dispatches
-        // ADD_FIRE.
         fireSize = fireSize > maxFireSize ? maxFireSize : fireSize;
 
         ShowFireSize();
@@ -55,7 +54,7 @@ public class Fry_FireProgress : Singleton<Fry_FireProgress> {
         Debug.Log("加火减火音效");
         Singleton<AudioManager>.Instance.PlayEffect("加火减火");
 
-        if (!Singleton<Fry_Progress>.Instance.IsWait())
+        if (!Singleton<Fry_Progress>.Instance.IsWait() || fireSize <= 0)
             return;
         fireSize--;
 

@@ -37,8 +37,7 @@ public class Fry_OpenFire : MonoBehaviour
     }
     void AddFire(MessageEntity msgEntity)
     {
-        // Each step changes the radius by 0.5. The event fires even at the heat cap, so the radius
-        // can keep growing past what the icons show.
+        // Each step changes the radius by 0.5.
         shapeModule.radius += 0.5F;
     }
     void RecudeFire(MessageEntity msgEntity)
