@@ -15,6 +15,7 @@ public class BakeWaffle : MonoBehaviour
     private GameObject _goMiaoZhen;           //时间指针
     private bool _isStart;                  //是否点击开关，进入制作视角
     private bool _isPlayEffect;             //是否播放音效
+    private int _turned;                    //指针转过的度数
 
 	void Start ()
     {
@@ -42,10 +43,9 @@ public class BakeWaffle : MonoBehaviour
     {
         if (_isStart)
         {
-            // As in the oven, a 359-degree turn wraps past 359 on the first frame, so the step
-            // completes almost at once.
+            // The hand turns 359 degrees (one back) a frame; the bake ends after one full circle.
             _goMiaoZhen.transform.Rotate(Vector3.forward, 359);
-            if (_goMiaoZhen.transform.eulerAngles.z > 359)
+            if (++_turned >= 360)
             {
                 _isStart = false;
                 UnityEngine.Debug.Log("烤华夫饼完成");

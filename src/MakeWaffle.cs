@@ -39,8 +39,8 @@ public class MakeWaffle : MonoBehaviour
     {
         get
         {
-            // The cache is never cleared, so after the first step is destroyed this returns the
-            // destroyed armature; later pours depend on that reference.
+            // A destroyed step's armature compares equal to null, so the next pour takes the new
+            // step's one.
             if (_ctrlBone == null)
             {
                 _ctrlBone = _curStep.GetComponentInChildren<UnityArmatureComponent>();
