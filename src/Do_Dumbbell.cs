@@ -117,10 +117,13 @@ public class Do_Dumbbell : MonoBehaviour
         // Back to the start state: still until the next tap, pivot on the left end.
         rotation = 2;
         b = false;
+        bb = true;
         point = left.position;
     }
     public void Delxx()
     {
+        // Leaves the level now: ResetLevel, later in this frame, must not count it.
+        if (xx != null) xx.transform.SetParent(null);
         Destroy(xx);
     }
 }
