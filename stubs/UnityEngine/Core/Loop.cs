@@ -185,12 +185,12 @@ namespace UnityEngine
         {
             Time.frameCount++; Time.deltaTime = dt * Time.timeScale; T += Time.deltaTime;
             Input.Step();
-            Physics2D.Step(dt);
             for (bool any = true; any;)
             {
                 any = false;
                 foreach (var b in Behs.ToArray()) if (b.live && !b.started && !b.destroyed) { b.started = any = true; Call(b, "Start"); }
             }
+            Physics2D.Step(dt);
             Each("Update");
             foreach (var i in Invokes.OrderBy(x => x.due).ToArray())
                 if (Invokes.Contains(i) && i.due <= T + Eps)
