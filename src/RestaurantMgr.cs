@@ -38,7 +38,7 @@ public class RestaurantMgr : MonoBehaviour
         CreateRole();
 
         // The first Button found under the order canvas is used as the order button.
-        _btnOrder = _orderCanvas.GetComponentInChildren<Button>();
+        _btnOrder = _orderCanvas.GetComponentInChildren<Button>(true);
         _btnOrder.onClick.AddListener(() => 
         {
             Debug.Log("点击角色上方菜单音效");
