@@ -38,10 +38,9 @@ public class BaiPanCtrl : MonoBehaviour
             Target.GetComponent<SpriteRenderer>().enabled = true;
             var pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             transform.position = new Vector3(pos.x, pos.y);
-            // The hint closes once the item has moved more than one unit. _originPos is local
-            // while the item position is world, so this only matches when the parent sits at the
-            // origin.
-            if (IsHideTips == false && Vector3.Distance(transform.position, _originPos) > 1)
+            // The hint closes once the item has moved more than one unit from its start; both
+            // positions are local, as _originPos is.
+            if (IsHideTips == false && Vector3.Distance(transform.localPosition, _originPos) > 1)
             {
                 Singleton<Finger_Tips>.Instance.CloseFinger();
             }
