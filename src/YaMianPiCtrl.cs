@@ -111,8 +111,7 @@ public class YaMianPiCtrl : MonoBehaviour
             transform.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
             Bone.animation.Play("DoughFall", 1);
             _isMoveComplete = true;
-            // This passes a local position (zero) where the other calls pass world positions.
-            Tips_Touch.Instance.ShowFinger(transform.localPosition, 0);
+            Tips_Touch.Instance.ShowFinger(transform.position, 0);
         }
     }
 }
