@@ -25,6 +25,7 @@ public class BakeMgr : MonoBehaviour
     private GameObject _goCanvas;                    //按钮
     private Vector3 _openDoorOriginPos;              //烤箱门初始位置
     private bool _isOpen;                            //是否点击按钮
+    private int _turned;                             //时间指针已转的度数
     private UnityArmatureComponent[] _bones;         //托盘上所有火焰骨骼
 
     void Awake()
@@ -55,10 +56,10 @@ public class BakeMgr : MonoBehaviour
         //点击烤箱按钮，时间指针开始转动
         if (_isOpen)
         {
-            // Rotating by 359 degrees each frame moves the dial back one degree, so eulerAngles.z
-            // wraps to about 359 on the first frame and the check ends the countdown at once.
+            // Rotating by 359 degrees each frame moves the dial back one degree; after 360 frames it
+            // has turned one full circle and the countdown ends.
             _goMiaoZhen.transform.Rotate(Vector3.forward,359);
-            if (_goMiaoZhen.transform.eulerAngles.z > 359)
+            if (++_turned >= 360)
             {
                 //骨骼播放动画
                 PlayAnim();
