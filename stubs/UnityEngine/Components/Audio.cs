@@ -10,12 +10,11 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute, playOnAwake = true;
-        public float volume = 1f;
+        public bool loop;
         bool _playing;
-        float _start, _shotEnd;
+        float _start;
 
-        public bool isPlaying => (_playing && clip != null && (loop || Time.time - _start < clip.length)) || Time.time < _shotEnd;
+        public bool isPlaying => (_playing && clip != null && (loop || Time.time - _start < clip.length));
 
         public void Play()
         {
@@ -24,11 +23,6 @@ namespace UnityEngine
             _start = Time.time;
         }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip != null && Time.time + clip.length > _shotEnd) _shotEnd = Time.time + clip.length;
-        }
-
-        public void Stop() { _playing = false; _shotEnd = 0f; }
+        public void Stop() { _playing = false; }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
         List<UnityAction> Calls => _calls ??= new List<UnityAction>();
         public void AddListener(UnityAction call) => Calls.Add(call);
         public void RemoveListener(UnityAction call) => Calls.RemoveAll(c => c == call);
-        public void RemoveAllListeners() => Calls.Clear();
         public void Invoke() { foreach (var c in Calls.ToArray()) c(); }
     }
 }

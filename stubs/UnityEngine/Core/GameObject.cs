@@ -23,7 +23,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public bool activeSelf => self;
         public bool activeInHierarchy => self && (_t.parent is null || _t.parent.gameObject.activeInHierarchy);
@@ -100,7 +99,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindGameObjectWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag)
             => Loop.Objects.FindAll(g => !g.dying && g.activeInHierarchy && g.tag == tag).ToArray();
     }
@@ -112,7 +110,6 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string tag) => go.tag == tag;
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
@@ -125,7 +122,6 @@ namespace UnityEngine
     {
         internal bool en = true;
         public bool enabled { get => en; set { if (en == value) return; en = value; Loop.Wake(this); } }
-        public bool isActiveAndEnabled => en && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -135,14 +131,8 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Loop.Invokes.Add(new Loop.Inv { b = this, m = methodName, due = Loop.T + time });
         public void InvokeRepeating(string methodName, float time, float repeatRate)
             => Loop.Invokes.Add(new Loop.Inv { b = this, m = methodName, due = Loop.T + time, rep = repeatRate });
-        public void CancelInvoke() => Loop.Invokes.RemoveAll(i => ReferenceEquals(i.b, this));
-        public void CancelInvoke(string methodName) => Loop.Invokes.RemoveAll(i => ReferenceEquals(i.b, this) && i.m == methodName);
-        public bool IsInvoking(string methodName) => Loop.Invokes.Exists(i => ReferenceEquals(i.b, this) && i.m == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Loop.StartCo(this, routine);
-        public void StopCoroutine(Coroutine routine) => Loop.Cos.Remove(routine);
         public void StopAllCoroutines() => Loop.Cos.RemoveAll(k => ReferenceEquals(k.owner, this));
-
-        public static void print(object message) => Debug.Log(message);
     }
 }
