@@ -31,6 +31,10 @@ public class EntranceMgr : MonoBehaviour
     private static bool _isPlayCartoon;
     void Awake()
     {
+        // Cleared on each scene start, so a choice from an earlier visit does not keep every
+        // character untappable.
+        SingletonNormal<GameData>.Instance.IsSelectPlayer = false;
+
         // The static flag lasts across scene loads, so the cartoon plays only on the first load;
         // later loads show both canvases and start spawning children.
         if (!_isPlayCartoon)

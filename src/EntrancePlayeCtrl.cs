@@ -44,10 +44,6 @@ public class EntrancePlayeCtrl : MonoBehaviour
         //读取玩家金币数量
         if (PlayerPrefs.HasKey("Gold"))
             SingletonNormal<GameData>.Instance.Gold = PlayerPrefs.GetInt("Gold");
-
-        // Cleared on each scene start, so a choice from an earlier visit does not keep every
-        // character untappable.
-        SingletonNormal<GameData>.Instance.IsSelectPlayer = false;
     }
 
     void Update()

@@ -85,23 +85,25 @@ public class EntranceTests : World
         Host.Build(EntranceScene.Build);
         Host.Frame();
         Host.Click(GameObject.Find("Skip"));
-        Host.Play(7.1f);
-        EntrancePlayeCtrl[] children = EntranceScene.Children();
-        Assert.Equal(2, children.Length);
-        EntrancePlayeCtrl picked = children[1], other = children[0];
+        Host.Play(13.5f);
+        EntrancePlayeCtrl picked = EntranceScene.Children().Single();
         Tap(picked.objTouch.transform.position);
+        // The child that comes in while the picked one walks to the door can't be picked.
+        Host.Play(0.6f);
+        EntrancePlayeCtrl other = EntranceScene.Children().Single(c => c != picked);
         Tap(other.objTouch.transform.position);
-        Assert.False(other.objTouch.GetComponent<PolygonCollider2D>().enabled);
 
         Assert.True(PlayUntil(() => picked.WalkBack.gameObject.activeSelf, 5));
         Assert.True(picked.transform.position == new Vector3(2.2f, -4.8f, 0));
         Assert.Equal("Walk", picked.WalkBack.animation.lastAnimationState.name);
-        Assert.Equal(picked.RoleName, SingletonNormal<GameData>.Instance.PlayerName);
         Assert.Equal(12, SingletonNormal<GameData>.Instance.Gold);
         Host.Play(1.1f);
         Assert.Equal("OpenClose", GameObject.Find("门").GetComponent<DragonBones.UnityArmatureComponent>().animation.lastAnimationState.name);
         Host.Play(1);
         Assert.Equal("关卡选择", SceneManager.GetActiveScene().name);
+        Host.Play(3);
+        Assert.Equal(picked.RoleName, SingletonNormal<GameData>.Instance.PlayerName);
+        Assert.Single(Debug.Logs.FindAll(l => l.Contains("进入关卡选择场景")));
     }
 
     [Fact]
