@@ -21,7 +21,7 @@ public class AudioManager : Singleton<AudioManager>
     public void PlayEffect(string name, bool isLoop = false)
     {
         AudioSource source;
-        if (!_effects.TryGetValue(name, out source) || source == null)
+        if (!_effects.TryGetValue(name, out source))
             _effects[name] = source = gameObject.AddComponent<AudioSource>();
         source.clip = Resources.Load<AudioClip>(name);
         source.loop = isLoop;
@@ -31,7 +31,7 @@ public class AudioManager : Singleton<AudioManager>
     public void StopEffect(string name)
     {
         AudioSource source;
-        if (_effects.TryGetValue(name, out source) && source != null)
+        if (_effects.TryGetValue(name, out source))
             source.Stop();
     }
 }

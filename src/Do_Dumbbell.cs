@@ -123,7 +123,8 @@ public class Do_Dumbbell : MonoBehaviour
     public void Delxx()
     {
         // Leaves the level now: ResetLevel, later in this frame, must not count it.
-        if (xx != null) xx.transform.SetParent(null);
+        if (xx != null)
+            xx.transform.SetParent(null);
         Destroy(xx);
     }
 }

@@ -9,7 +9,6 @@ public static class MessageCenter
 
     public static void AddMsgListener(string key, Action<MessageEntity> handler)
     {
-        if (key == null) return;
         Handlers list;
         if (!_listeners.TryGetValue(key, out list))
             _listeners[key] = list = new Handlers();
@@ -19,14 +18,15 @@ public static class MessageCenter
     public static void RemoveMsgListener(string key, Action<MessageEntity> handler)
     {
         Handlers list;
-        if (key != null && _listeners.TryGetValue(key, out list))
+        if (_listeners.TryGetValue(key, out list))
             list.Remove(handler);
     }
 
     public static void DispatchMessage(string key, MessageEntity msg = null)
     {
         Handlers list;
-        if (key == null || !_listeners.TryGetValue(key, out list)) return;
+        if (!_listeners.TryGetValue(key, out list))
+            return;
         // 复制一份: 处理中可能增删监听
         foreach (Action<MessageEntity> handler in list.ToArray())
             handler(msg);

@@ -49,7 +49,7 @@ public class DumbbellTests : World
         Obj("Icon", bg.transform, default, typeof(SpriteRenderer));
         GameObject canvas = Obj("Canvas"), again = Obj("AgainLevel", canvas.transform), win = Obj("Win", canvas.transform);
         Obj("Text", canvas.transform, default, typeof(Text));
-        Add<Scrollbar>(Obj("Scrollbar", canvas.transform), "m_Size", 1f);
+        Add<Scrollbar>(Obj("Scrollbar", canvas.transform), "_size", 1f);
         again.SetActive(false);
         win.SetActive(false);
         var levels = new GameObject[2];
@@ -192,7 +192,7 @@ public class DumbbellTests : World
         {
             MainCamera();
             GameObject canvas = Obj("Canvas");
-            Add<Scrollbar>(Obj("Scrollbar", canvas.transform), "m_Size", 1f);
+            Add<Scrollbar>(Obj("Scrollbar", canvas.transform), "_size", 1f);
             Add<UIManager>(canvas, "speed", .2f);
             Layout(null, typeof(Dumbbell), typeof(dumbbell1), "dumbbell", typeof(Target));
         });
@@ -212,7 +212,7 @@ public class DumbbellTests : World
     static CanvasRenderer Display(Texture tex)
     {
         Host.Build(() => d = Add<UnityUGUIDisplay>(Obj("Display", Obj("Canvas", null, default, typeof(Canvas)).transform),
-            "sharedMesh", new Mesh(), "m_Material", new Material((Shader)null) { mainTexture = tex }));
+            "sharedMesh", new Mesh(), "_material", new Material((Shader)null) { mainTexture = tex }));
         Host.Frame();
         return d.canvasRenderer;
     }
@@ -220,7 +220,7 @@ public class DumbbellTests : World
     [Fact]
     public void UguiDisplayPushesMeshAndTexture()
     {
-        Texture tex = new Texture2D(2, 2), own = new Texture2D(2, 2);
+        Texture tex = new Texture2D(), own = new Texture2D();
         var cr = Display(tex);
         Assert.True(cr.mesh == d.sharedMesh && cr.texture == tex);
         int n = cr.setMeshCount, dirty = d.materialDirtyCount;
@@ -238,7 +238,7 @@ public class DumbbellTests : World
     {
         var cr = Display(null);
         cr.cull = true;
-        d.texture = new Texture2D(2, 2);
+        d.texture = new Texture2D();
         int n = cr.setMeshCount;
         Host.Frame();
         Assert.Equal(n + 1, cr.setMeshCount);

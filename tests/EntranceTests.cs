@@ -44,7 +44,7 @@ public class EntranceTests : World
             Assert.Equal(2, EntranceScene.Children().Length);
 
             // The cartoon ending on its own does the same as skip; a later load shows no cartoon.
-            Host.Reset();
+            Fresh();
             Load();
             Host.Play(20.1f);
             Assert.Null(GameObject.Find("卡通画布"));

@@ -72,7 +72,7 @@ public class OrderMenuTests : World
     {
         foreach (string kid in Kids)
         {
-            Host.Reset();
+            Fresh();
             Assert.True(Enter(kid));
             Assert.True(Time.time > 3);
             GameObject role = Find(kid + "(Clone)");
@@ -133,7 +133,7 @@ public class OrderMenuTests : World
         Host.Play(5);
         Assert.Null(Find("Finger"));
 
-        Host.Reset();
+        Fresh();
         PlayerPrefs.SetInt("FirstTimeRun", 1);
         OpenMenu();
         Assert.NotNull(Find("Menu/0"));

@@ -234,7 +234,7 @@ public class PlateEatEndTests : World
     {
         foreach (float len in new[] { 0.2f, 2f }) // the voice lines end last, then the animations
         {
-            Host.Reset();
+            Fresh();
             StartEnding(len);
             Host.Play(Math.Max(0.8f + 2 * len, 3) - 0.2f);
             Assert.True(len < 1 ? (bool)Host.Get(Shown, "_isAnimFinish") : VoiceManager.Instance.IsFinishEffect);

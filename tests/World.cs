@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,12 +10,20 @@ public abstract class World : IDisposable
 {
     protected World()
     {
-        Host.Reset();
+        Fresh();
     }
 
     public void Dispose()
     {
+        Fresh();
+    }
+
+    // A fresh world, with the game's two plain singletons made anew on their next use.
+    protected static void Fresh()
+    {
         Host.Reset();
+        foreach (Type t in new[] { typeof(SingletonNormal<GameData>), typeof(SingletonNormal<SceneMgr>) })
+            t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     protected static bool Logged(string text)

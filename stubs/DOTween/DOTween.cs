@@ -7,13 +7,10 @@ using Object = UnityEngine.Object;
 
 namespace DG.Tweening.Core
 {
-    public delegate T DOGetter<out T>();
-    public delegate void DOSetter<in T>(T pNewValue);
-
     // The driver: made on first use on a DontDestroyOnLoad object, steps the tweens in its Update.
-    public class DOTweenComponent : MonoBehaviour
+    public class TweenDriver : MonoBehaviour
     {
-        static DOTweenComponent _i;
+        static TweenDriver _i;
         readonly List<Tween> _tweens = new List<Tween>();
 
         internal static T Add<T>(T t) where T : Tween
@@ -22,7 +19,7 @@ namespace DG.Tweening.Core
             {
                 var go = new GameObject("[DOTween]");
                 DontDestroyOnLoad(go);
-                _i = go.AddComponent<DOTweenComponent>();
+                _i = go.AddComponent<TweenDriver>();
             }
             t.frame = Time.frameCount;
             _i._tweens.Add(t);
@@ -94,16 +91,16 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         // at(start, p) is the value at progress p; the start value is read when the tween first runs.
-        static Tweener Go<T>(Object o, DOGetter<T> get, DOSetter<T> set, float d, Func<T, float, T> at)
+        static Tweener Go<T>(Object o, Func<T> get, Action<T> set, float d, Func<T, float, T> at)
         {
             T s = default;
             var t = new Tweener { target = o, duration = d };
             t.begin = () => s = get();
             t.apply = p => set(at(s, p));
-            return DOTweenComponent.Add(t);
+            return TweenDriver.Add(t);
         }
-        static Tweener F(Object o, DOGetter<float> g, DOSetter<float> s, float e, float d) => Go(o, g, s, d, (a, p) => a + (e - a) * p);
-        static Tweener V(Object o, DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 e, float d) => Go(o, g, s, d, (a, p) => a + (e - a) * p);
+        static Tweener F(Object o, Func<float> g, Action<float> s, float e, float d) => Go(o, g, s, d, (a, p) => a + (e - a) * p);
+        static Tweener V(Object o, Func<Vector3> g, Action<Vector3> s, Vector3 e, float d) => Go(o, g, s, d, (a, p) => a + (e - a) * p);
         static float Near(float x) { x %= 360; return x > 180 ? x - 360 : x < -180 ? x + 360 : x; }
 
         // Punch: half-waves of falling size around the start, the backswings scaled by elasticity.

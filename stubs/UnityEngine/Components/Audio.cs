@@ -18,7 +18,7 @@ namespace UnityEngine
 
         public void Play()
         {
-            if (!enabled || !gameObject.activeInHierarchy) { Debug.LogWarning("Can not play a disabled audio source"); return; }
+            if (!enabled || !gameObject.activeInHierarchy) { Debug.LogWarning($"{name}: a switched-off AudioSource plays nothing"); return; }
             _playing = true;
             _start = Time.time;
         }

@@ -1,11 +1,7 @@
 // Stand-in for the Unity engine (Canvas, CanvasRenderer): nothing is drawn; the renderer keeps what it was given.
 namespace UnityEngine
 {
-    public class Canvas : Behaviour
-    {
-        static Material s_Default;
-        public static Material GetDefaultCanvasMaterial() => s_Default ??= new Material(Shader.Find("UI/Default"));
-    }
+    public class Canvas : Behaviour { }
 
     public class CanvasRenderer : Component
     {

@@ -3,11 +3,11 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
+        [SerializeField] bool _enabled = true;
         public Material sharedMaterial;
         public int sortingOrder;
         Material _instance;
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool enabled { get => _enabled; set => _enabled = value; }
         // As Unity: first read makes this renderer its own copy of the shared material.
         public Material material
         {
@@ -32,16 +32,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class MeshFilter : Component
-    {
-        public Mesh sharedMesh;
-        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
-    }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -52,22 +43,11 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
     }
 
-    public class Mesh : Object
-    {
-        public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
-        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
-    }
+    public class Mesh : Object { }
 
-    public class Texture : Object
-    {
-        public int width, height;
-    }
+    public class Texture : Object { }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
+    public class Texture2D : Texture { }
 
     // Unity makes sprites with Sprite.Create; here a test may simply write `new Sprite()`.
     public class Sprite : Object

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (Time, Input, Camera, Screen, Ray, PlayerPrefs, Debug, Resources, attributes, SceneManager): plain C#.
+// Stand-in for the Unity engine (Time, Input, Camera, Ray, PlayerPrefs, Debug, Resources, attributes, SceneManager): plain C#.
 using System;
 using System.Collections.Generic;
 
@@ -36,12 +36,6 @@ namespace UnityEngine
                 if (k == 2) { up = true; held = false; break; }
             }
         }
-    }
-
-    public static class Screen
-    {
-        public static int width => 1920;
-        public static int height => 1080;
     }
 
     public struct Ray
@@ -120,22 +114,15 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-            : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+        internal readonly Type[] types;
+        public RequireComponent(params Type[] types) { this.types = types; }
     }
 }
 
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
-        public string oldName { get; }
-    }
+    // Only so that `using UnityEngine.Serialization;` compiles; nothing here is called.
+    internal static class SerializationNames { }
 }
 
 namespace UnityEngine.SceneManagement

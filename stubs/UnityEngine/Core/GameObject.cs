@@ -32,8 +32,8 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var q in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (q != null && GetComponent(q) is null) AddComponent(q);
+                foreach (var q in r.types)
+                    if (GetComponent(q) is null) AddComponent(q);
             var c = Add(type);
             Loop.Wake(c);
             return c;
@@ -80,11 +80,6 @@ namespace UnityEngine
             foreach (var c in g.comps) if (c is T t) r.Add(t);
             foreach (var k in g._t.kids) Walk(k.gameObject, all, r);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = _t; !(t is null); t = t.parent) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default;
-        }
 
         // Active scene objects only; a name may be a path "a/b".
         public static GameObject Find(string name)
@@ -115,7 +110,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

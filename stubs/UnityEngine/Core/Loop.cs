@@ -9,7 +9,6 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
     public class YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float s; public WaitForSeconds(float seconds) { s = seconds; } }
     public sealed class Coroutine : YieldInstruction
     {
@@ -133,7 +132,6 @@ namespace UnityEngine
             else if (o is Component c)
             {
                 if (c.go.prefab) return;
-                if (c is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
                 if (c is MonoBehaviour b) { if (b.live) { b.live = false; Call(b, "OnDisable"); } if (b.awoken) Call(b, "OnDestroy"); }
                 c.go.comps.Remove(c); Forget(c);
             }
@@ -151,7 +149,7 @@ namespace UnityEngine
         // ---- coroutines: in start order; nothing resumes in the frame it yielded
         internal static Coroutine StartCo(MonoBehaviour b, IEnumerator e)
         {
-            if (!b.go.activeInHierarchy) { Debug.LogError($"Coroutine couldn't be started because the the game object '{b.name}' is inactive!"); return null; }
+            if (!b.go.activeInHierarchy) { Debug.LogError($"{b.name} is switched off: its coroutine does not start"); return null; }
             var k = new Coroutine { owner = b, e = e };
             Cos.Add(k);
             Advance(k);
@@ -177,8 +175,7 @@ namespace UnityEngine
             k.done = true; Cos.Remove(k);
             foreach (var p in Cos.ToArray()) if (ReferenceEquals(p.wait, k) && Cos.Contains(p)) Advance(p);
         }
-        static bool Due(Coroutine k) => k.frame < Time.frameCount && !(k.wait is WaitForEndOfFrame)
-            && (k.wait is Coroutine c ? c.done : T + Eps >= k.due);
+        static bool Due(Coroutine k) => k.frame < Time.frameCount && (k.wait is Coroutine c ? c.done : T + Eps >= k.due);
 
         // ---- the frame
         internal static void Frame(float dt)
@@ -196,11 +193,10 @@ namespace UnityEngine
                 if (Invokes.Contains(i) && i.due <= T + Eps)
                 {
                     if (i.rep > 0) i.due += i.rep; else Invokes.Remove(i);
-                    if (!Call(i.b, i.m)) Debug.LogError($"Trying to Invoke method: {i.b.GetType().Name}.{i.m} couldn't be called.");
+                    if (!Call(i.b, i.m)) Debug.LogError($"Invoke: {i.b.GetType().Name} has no method {i.m}");
                 }
             foreach (var k in Cos.ToArray()) if (Cos.Contains(k) && Due(k)) Advance(k);
             Each("LateUpdate");
-            foreach (var k in Cos.ToArray()) if (Cos.Contains(k) && k.wait is WaitForEndOfFrame) Advance(k);
             for (int i; (i = Doomed.FindIndex(d => d.at <= T + Eps)) >= 0;) { var o = Doomed[i].o; Doomed.RemoveAt(i); Kill(o); }
             if (LoadNext != null)
             {

@@ -36,8 +36,7 @@ namespace UnityEngine
         {
             var g = target as GameObject ?? (target as Component)?.gameObject;
             if (g is null) return;
-            if (g.transform.parent is null) g.ddol = true;
-            else Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            if (g.transform.parent is null) g.ddol = true; // a child goes with its parent
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));

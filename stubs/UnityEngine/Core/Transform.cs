@@ -1,10 +1,9 @@
-// Stand-in for the Unity engine (UnityEngine.Transform, RectTransform, Space): plain C#, local TRS with float quaternions.
+// Stand-in for the Unity engine (UnityEngine.Transform, RectTransform): plain C#, local TRS with float quaternions.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
 
     public class Transform : Component
     {
@@ -48,17 +47,16 @@ namespace UnityEngine
             Loop.Refresh(go);
         }
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-            => position += relativeTo == Space.Self ? rotation * translation : translation;
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Turn(Quaternion.Euler(eulers), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => Turn(Quaternion.AngleAxis(angle, axis), relativeTo);
+        // Both in the object's own axes.
+        public void Translate(Vector3 translation) => position += rotation * translation;
+        public void Rotate(Vector3 eulers) => localRotation = lr * Quaternion.Euler(eulers);
+        public void Rotate(Vector3 axis, float angle) => localRotation = lr * Quaternion.AngleAxis(angle, axis);
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             var q = Quaternion.AngleAxis(angle, axis);
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        void Turn(Quaternion q, Space s) { if (s == Space.Self) localRotation = lr * q; else rotation = q * rotation; }
 
         Vector3 ToWorld(Vector3 p) { var x = lp + lr * Vector3.Scale(ls, p); return par is null ? x : par.ToWorld(x); }
         Vector3 ToLocal(Vector3 w) => Div(Quaternion.Inverse(lr) * ((par is null ? w : par.ToLocal(w)) - lp), ls);

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
         static int _n;
         internal static readonly List<Collider2D> All = new List<Collider2D>();
         internal readonly int id = ++_n;
@@ -15,7 +14,7 @@ namespace UnityEngine
         internal Vector2 World(float px, float py)
         {
             var s = transform.lossyScale; var p = transform.position;
-            return new Vector2(p.x + (px + offset.x) * s.x, p.y + (py + offset.y) * s.y);
+            return new Vector2(p.x + px * s.x, p.y + py * s.y);
         }
         // World polygon, or null for a circle (centre World(0,0), radius Radius()).
         internal virtual Vector2[] Poly() => new Vector2[0];

@@ -6,10 +6,9 @@ namespace UnityEngine
 {
     public struct LayerMask
     {
-        [SerializeField] int m_Mask;
-        public int value { get => m_Mask; set => m_Mask = value; }
-        public static implicit operator int(LayerMask m) => m.m_Mask;
-        public static implicit operator LayerMask(int v) => new LayerMask { m_Mask = v };
+        [SerializeField] int _layers;
+        public static implicit operator int(LayerMask m) => m._layers;
+        public static implicit operator LayerMask(int v) => new LayerMask { _layers = v };
     }
 
     public struct RaycastHit2D

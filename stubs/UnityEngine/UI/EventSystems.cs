@@ -12,13 +12,13 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        static readonly List<EventSystem> s_Systems = new List<EventSystem>();
-        public static EventSystem current { get { s_Systems.RemoveAll(e => e == null); return s_Systems.Count > 0 ? s_Systems[0] : null; } }
+        static readonly List<EventSystem> _live = new List<EventSystem>();
+        public static EventSystem current { get { _live.RemoveAll(e => e == null); return _live.Count > 0 ? _live[0] : null; } }
         // No UI raycasts here: a test sets this to say the pointer is over a UI object.
         public bool pointerOverGameObject;
         public bool IsPointerOverGameObject() => pointerOverGameObject;
-        protected override void OnEnable() => s_Systems.Add(this);
-        protected override void OnDisable() => s_Systems.Remove(this);
+        protected override void OnEnable() => _live.Add(this);
+        protected override void OnDisable() => _live.Remove(this);
     }
 
     public class BaseEventData

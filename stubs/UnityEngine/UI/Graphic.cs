@@ -4,28 +4,32 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender, MaxUpdateValue }
+    // Only the pass before rendering is run here.
+    public enum CanvasUpdate { PreRender }
 
     public class VertexHelper
     {
         public void Clear() { }
-        public void FillMesh(Mesh mesh) => mesh.Clear();
     }
 
     [RequireComponent(typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
-        static Mesh s_Mesh;
-        [SerializeField] protected Material m_Material;
-        [SerializeField] Color m_Color = Color.white;
-        [System.NonSerialized] public int materialDirtyCount, verticesDirtyCount;
-        bool _vertsDirty, _matDirty;
+        static Material _uiMaterial;
+        [SerializeField] Material _material;
+        [SerializeField] Color _color = Color.white;
+        [System.NonSerialized] public int materialDirtyCount;
+        bool _shapeDirty, _matDirty;
         CanvasRenderer _cr;
+        Mesh _mesh;
 
-        public virtual Color color { get => m_Color; set { m_Color = value; SetVerticesDirty(); } }
-        public virtual Material defaultMaterial => Canvas.GetDefaultCanvasMaterial();
-        public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set { m_Material = value; SetMaterialDirty(); } }
-        public virtual Material materialForRendering => material;
+        public virtual Color color { get => _color; set { _color = value; _shapeDirty = true; } }
+        // With none set, one plain material shared by all UI.
+        public virtual Material material
+        {
+            get => _material != null ? _material : _uiMaterial ??= new Material((Shader)null);
+            set { _material = value; SetMaterialDirty(); }
+        }
         public virtual Texture mainTexture => material.mainTexture;
 
         public CanvasRenderer canvasRenderer
@@ -38,57 +42,53 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void SetAllDirty() { SetVerticesDirty(); SetMaterialDirty(); }
-        public virtual void SetVerticesDirty() { _vertsDirty = true; verticesDirtyCount++; }
         public virtual void SetMaterialDirty() { _matDirty = true; materialDirtyCount++; }
 
-        protected override void OnEnable() => SetAllDirty();
+        protected override void OnEnable() { _shapeDirty = true; SetMaterialDirty(); }
 
         // The canvas's pass before rendering.
         protected virtual void LateUpdate()
         {
-            if (_vertsDirty || _matDirty) Rebuild(CanvasUpdate.PreRender);
+            if (_shapeDirty || _matDirty) Rebuild(CanvasUpdate.PreRender);
         }
 
+        // The shape goes to the renderer as this graphic's own mesh (no vertices are kept), then material and texture.
         public virtual void Rebuild(CanvasUpdate update)
         {
-            if (canvasRenderer.cull || update != CanvasUpdate.PreRender) return;
-            if (_vertsDirty) { _vertsDirty = false; UpdateGeometry(); }
-            if (_matDirty) { _matDirty = false; UpdateMaterial(); }
-        }
-
-        protected virtual void UpdateGeometry()
-        {
-            var vh = new VertexHelper();
-            OnPopulateMesh(vh);
-            if (s_Mesh == null) s_Mesh = new Mesh();
-            vh.FillMesh(s_Mesh);
-            canvasRenderer.SetMesh(s_Mesh);
-        }
-
-        protected virtual void UpdateMaterial()
-        {
-            canvasRenderer.SetMaterial(materialForRendering, 0);
-            canvasRenderer.SetTexture(mainTexture);
+            if (canvasRenderer.cull) return;
+            if (_shapeDirty)
+            {
+                _shapeDirty = false;
+                OnPopulateMesh(new VertexHelper());
+                canvasRenderer.SetMesh(_mesh ??= new Mesh());
+            }
+            if (_matDirty)
+            {
+                _matDirty = false;
+                canvasRenderer.SetMaterial(material, 0);
+                canvasRenderer.SetTexture(mainTexture);
+            }
         }
 
         protected virtual void OnPopulateMesh(VertexHelper vh) => vh.Clear();
+
+        protected void ShapeChanged() => _shapeDirty = true;
     }
 
     public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        [SerializeField] Sprite m_Sprite;
-        [SerializeField] float m_FillAmount = 1f;
-        public Sprite sprite { get => m_Sprite; set { m_Sprite = value; SetAllDirty(); } }
-        public float fillAmount { get => m_FillAmount; set { m_FillAmount = System.Math.Clamp(value, 0f, 1f); SetVerticesDirty(); } }
-        public override Texture mainTexture => m_Sprite != null ? m_Sprite.texture : base.mainTexture;
+        [SerializeField] Sprite _sprite;
+        [SerializeField] float _fillAmount = 1f;
+        public Sprite sprite { get => _sprite; set { _sprite = value; ShapeChanged(); SetMaterialDirty(); } }
+        public float fillAmount { get => _fillAmount; set { _fillAmount = System.Math.Clamp(value, 0f, 1f); ShapeChanged(); } }
+        public override Texture mainTexture => _sprite != null ? _sprite.texture : base.mainTexture;
     }
 
     public class Text : MaskableGraphic
     {
-        [SerializeField] protected string m_Text = "";
-        public virtual string text { get => m_Text; set { m_Text = value ?? ""; SetVerticesDirty(); } }
+        [SerializeField] protected string _text = "";
+        public virtual string text { get => _text; set { _text = value ?? ""; ShapeChanged(); } }
     }
 }

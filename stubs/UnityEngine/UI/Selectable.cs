@@ -8,21 +8,17 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
-        [System.Serializable] public class ButtonClickedEvent : UnityEvent { }
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public UnityEvent onClick = new UnityEvent();
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive()) m_OnClick.Invoke();
+            if (IsActive()) onClick.Invoke();
         }
     }
 
     public class Scrollbar : Selectable
     {
-        [SerializeField] float m_Value;
-        [SerializeField] float m_Size = 0.2f;
-        public float value { get => m_Value; set => m_Value = System.Math.Clamp(value, 0f, 1f); }
-        public float size { get => m_Size; set => m_Size = System.Math.Clamp(value, 0f, 1f); }
+        [SerializeField] float _size = 0.2f;
+        public float size { get => _size; set => _size = System.Math.Clamp(value, 0f, 1f); }
     }
 }
