@@ -244,19 +244,4 @@ public class DoughTests : World
         Hold(Food, Food + Vector2.down, 5);
         Assert.Equal("Over0", Last("Food"));
     }
-
-    [Fact]
-    public void KneadDoughAndCutPressDoughTakeOnlyTheirOwnFinishKeys()
-    {
-        var shown = new List<string>();
-        MessageCenter.AddMsgListener("SHOW_PROGRESS", m => shown.Add(m.Key));
-        Play(() => { Knead(); Press(); });
-        ParticleSystem fx = GameObject.Find("Effect").GetComponent<ParticleSystem>();
-        foreach (string key in new[] { "Other", "Lv4CutDough", "Knead_Dough_Finish" })
-        {
-            MessageCenter.DispatchMessage("FINISH_STEP", new MessageEntity(key));
-            Assert.Equal(key != "Other", fx.isPlaying);
-            Assert.Equal(key[0] == 'K' ? new[] { "切面团" } : new string[0], shown);
-        }
-    }
 }

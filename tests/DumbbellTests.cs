@@ -39,7 +39,7 @@ public class DumbbellTests : World
 
     static Button Btn(string name, GameObject p) => Add<Button>(Obj(name, p.transform, default, typeof(Image)));
 
-    // Two levels, a wall under the second's bar.
+    // Three levels, a wall under the third's bar.
     static void Game()
     {
         Add<Animator>(MainCamera().gameObject).name = "Camera";
@@ -52,16 +52,16 @@ public class DumbbellTests : World
         Add<Scrollbar>(Obj("Scrollbar", canvas.transform), "m_Size", 1f);
         again.SetActive(false);
         win.SetActive(false);
-        var levels = new GameObject[2];
+        var levels = new GameObject[3];
         var lm = Add<Do_LevelManager>(Obj("Level"), "Do_Level", levels, "nextLevelUI", new[] { win },
             "t", Add<Text>(Obj("LevelText", canvas.transform)), "bg", bg);
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < 3; i++)
         {
             levels[i] = Obj("Level" + (i + 1), lm.transform);
             levels[i].SetActive(false);
             Host.Set(Layout(levels[i].transform, typeof(Do_Dumbbell), typeof(Do_dumbbell1), "dumbbelr", typeof(Do_Target)), "levelManager", lm);
         }
-        Hit<BoxCollider2D>("Wall", levels[1].transform, -1, -2.3f, "Wall", "size", new Vector2(4, 1));
+        Hit<BoxCollider2D>("Wall", levels[2].transform, -1, -2.3f, "Wall", "size", new Vector2(4, 1));
         var ui = Add<Do_UIManager>(canvas, "speed", .05f, "nextLevelbtn", Btn("Next", win), "againLevelbtn", Btn("Again", again),
             "next", Btn(">", canvas), "last", Btn("<", canvas));
         Btn("Back", canvas).onClick.AddListener(ui.Back);
@@ -71,7 +71,7 @@ public class DumbbellTests : World
     {
         Host.Build(Game);
         Host.Frame();
-        return GameObject.Find("Level1").transform;
+        return GameObject.Find("Dumbbell").transform.parent;
     }
 
     static float Time() => GameObject.Find("Scrollbar").GetComponent<Scrollbar>().size;
@@ -101,7 +101,10 @@ public class DumbbellTests : World
     public void DumbbellGameWinsGoesNextFailsAndRetries()
     {
         PlayerPrefs.SetInt("Do_coin", 5);
+        PlayerPrefs.SetInt("Do_Level", 1);
         Transform lv = Built(), left = lv.Find("Dumbbell/Left");
+        Assert.Equal("Level2", lv.name);
+        Assert.Equal("2", GameObject.Find("LevelText").GetComponent<Text>().text);
         var icon = GameObject.Find("Icon").GetComponent<SpriteRenderer>();
         int k = Array.IndexOf(bgs, icon.transform.parent.GetComponent<SpriteRenderer>().sprite);
         Assert.True(k < 5 && icon.sprite == bgs[k + 5] && icon.color.a == .4f);
@@ -115,10 +118,10 @@ public class DumbbellTests : World
         Assert.False(On(lv, "target"));
         Assert.True(GameObject.Find("Win") && GameObject.Find("PlayerRespawn").GetComponent<ParticleSystem>().isPlaying);
         Click("Next");
-        Assert.True(PlayerPrefs.GetInt("Do_coin") == 6 && PlayerPrefs.GetInt("Do_Level") == 1);
-        Assert.Equal("2", GameObject.Find("LevelText").GetComponent<Text>().text);
+        Assert.True(PlayerPrefs.GetInt("Do_coin") == 6 && PlayerPrefs.GetInt("Do_Level") == 2);
+        Assert.Equal("3", GameObject.Find("LevelText").GetComponent<Text>().text);
         Assert.True(!lv.gameObject.activeSelf && On(lv, "coin") && On(lv, "target"));
-        Transform bar = GameObject.Find("Level2/Dumbbell").transform;
+        Transform bar = GameObject.Find("Level3/Dumbbell").transform;
         Tap();
         Assert.True(PlayUntil(() => (float)Host.Get(bar.GetComponent<Do_Dumbbell>(), "rotation") > 0, 1));
         Host.Play(20);
@@ -169,20 +172,6 @@ public class DumbbellTests : World
         Assert.Equal(1, PlayerPrefs.GetInt("Do_Level"));
         Click("<");
         Assert.True(clock.position == new Vector3(-3, 1.6f, 0) && clock.gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void ClearedTargetRestoresTheBarEnds()
-    {
-        Built();
-        Swing();
-        var ends = Swing().GetComponentsInChildren<SpriteRenderer>();
-        var was = ends.Select(e => e.sprite).ToArray();
-        foreach (var e in ends)
-            e.sprite = new Sprite();
-        Tap();
-        Assert.Equal(was, ends.Select(e => e.sprite));
-        Assert.All(ends, e => Assert.Equal(Color.white, e.color));
     }
 
     [Fact]

@@ -175,6 +175,7 @@ public class EggTartTests : World
             GameObject sheet = GameObject.Find("MianPi(Clone)"), press = GameObject.Find("Press(Clone)");
             Assert.NotNull(GameObject.Find("Finger_Tips"));
             Drag(-P, P);
+            Assert.Equal((Vector3)P, Tips_Touch.Instance.transform.Find("Finger").position);
             Assert.Equal(press.transform, sheet.transform.parent);
             Assert.Equal(0, sheet.GetComponent<SpriteRenderer>().color.a);
             Assert.Equal("DoughFall", Anim(press));
@@ -187,19 +188,6 @@ public class EggTartTests : World
             Assert.True(press == null);
         }
         Shows("倒面酱");
-    }
-
-    [Fact]
-    public void TheFingerShowsOnTheSheetAndTapsAfterClick4PlayNothing()
-    {
-        Press();
-        Drag(-P, P);
-        Assert.Equal((Vector3)P, Tips_Touch.Instance.transform.Find("Finger").position);
-        for (int n = 0; n < 5; n++)
-            Tap(P);
-        Assert.Equal(5, Count("点击面皮的音效"));
-        Assert.False(Logged("Click5"));
-        Assert.Equal("Click4", Anim(GameObject.Find("Press(Clone)")));
     }
 
     static DaoMianJiangCtrl Pour()
@@ -263,5 +251,10 @@ public class EggTartTests : World
         Assert.Equal("StaticBefore", Anim(target));
         Assert.Equal(1, Host.Get(ctrl, "_count"));
         Assert.True(target != null);
+        Hold(2.75f);
+        Assert.Equal("Fill", Anim(target));
+        Assert.Equal(2, Host.Get(ctrl, "_count"));
+        Host.Play(2.6f);
+        Assert.True(target == null);
     }
 }

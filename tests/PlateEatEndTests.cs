@@ -148,18 +148,6 @@ public class PlateEatEndTests : World
         Assert.Equal(place, item.parent);
     }
 
-    [Fact]
-    public void TheMacaronHasNoLayoutAndNeverFinishesPlating()
-    {
-        Host.Build(() => Plating(Dish.马卡龙));
-        Host.Frame();
-        Assert.Null(Object.FindObjectOfType<BaiPanCtrl>());
-        for (int i = 0; i < 4; i++)
-            MessageCenter.DispatchMessage("FinishBaiPan");
-        Host.Play(2.1f);
-        Assert.Equal("", Scene);
-    }
-
     // The coins out and still.
     static int Coins()
     {

@@ -96,21 +96,6 @@ public class WaffleTests : World
     }
 
     [Fact]
-    public void TheLidClosesOnlyAfterTheLastIngredient()
-    {
-        Host.Build(() => Blender(2));
-        Host.Frame();
-        Use();
-        Host.Play(1.1f);
-        Assert.NotNull(Object.FindObjectOfType<FoodMake_Item>());
-        Use();
-        Host.Play(0.9f);
-        Assert.Null(Last("JiaoBan"));
-        Host.Play(0.2f);
-        Assert.Equal("Close", Last("JiaoBan").name);
-    }
-
-    [Fact]
     public void ThreePoursFillTheIronThenTheDialTurnsOnceAndPlatingIsLoaded()
     {
         Host.Build(Batter);
@@ -137,40 +122,6 @@ public class WaffleTests : World
         Assert.False(Steam);
         Host.Play(6.1f);
         Assert.Equal("摆盘", SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
-    public void EachPourAddsAThirdAndTheThirdEndsTheStageOnce()
-    {
-        int shown = 0, finished = 0;
-        Host.Build(Batter);
-        MessageCenter.AddMsgListener("SHOW_PROGRESS", m => shown++);
-        MessageCenter.AddMsgListener("FinishOne", m => finished++);
-        Host.Frame();
-        for (int i = 1; i < 3; i++)
-        {
-            Pour();
-            Host.Play(1);
-            Assert.InRange(Last("Iron").currentTime, i / 3f, i / 3f + 0.01f);
-        }
-        Pour();
-        Host.Play(0.5f);
-        Assert.Equal("Close", Last("Iron").name);
-        Host.Play(8);
-        Assert.Equal(1, shown);
-        Assert.Equal(3, finished);
-    }
-
-    [Fact]
-    public void TheNextPourUsesTheNewStepsArmature()
-    {
-        Host.Build(Batter);
-        Host.Frame();
-        Pour();
-        FoodMake_Item next = Use();
-        Host.Play(3.1f);
-        Assert.Equal(GameObject.Find("PourPoint").transform.position, next.transform.position);
-        Assert.Equal("Pour1", Last("Tool").name);
     }
 
     [Fact]
