@@ -133,7 +133,7 @@ public class BakeCtrl : Common_Item
 		// than the total from the press.
 		_startPos = mousePos;
 		//鼠标松开，当作一次拖拽完成，需要再次点击再来拖拽
-		if (Input.GetMouseButtonUp(0))
+		if (Input.GetMouseButtonUp(0) && state != State.wait)
 		{
 			_lastPos = mousePos;
 			state = State.idle;

@@ -519,7 +519,8 @@ public class CutFood : MonoBehaviour
     public void IsOutControlArea()
     {
         // Re-base the grab offset so the object stays put while the pointer moves the wrong way.
-        // Drops to wait when the pointer is over nothing or over something other than objTouch.
+        // Drops to wait (cutOverWait during the cut-over) when the pointer is over nothing or over
+        // something other than objTouch.
         disToObjTouch = Camera.main.ScreenToWorldPoint(Input.mousePosition) - objTouch.transform.position;
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction);
@@ -528,13 +529,13 @@ public class CutFood : MonoBehaviour
             if (hit.collider.gameObject != objTouch)
             {
                 lastCutPos = Vector2.zero;
-                cutState = CutState.wait;
+                cutState = (cutState == CutState.cutOver ? CutState.cutOverWait : CutState.wait);
             }
         }
         else
         {
             lastCutPos = Vector2.zero;
-            cutState = CutState.wait;
+            cutState = (cutState == CutState.cutOver ? CutState.cutOverWait : CutState.wait);
         }
     }
 

@@ -100,7 +100,8 @@ public class DaoMianJiangCtrl : Common_Item
                 state = State.idle;
                 //倒满了就溢出骨骼动画
                 TargetBone.animation.Play("Overflow", 1);
-                // This adds a new listener each time a target overflows.
+                // One listener a target, however often it overflows.
+                TargetBone.RemoveDBEventListener(EventObject.COMPLETE, OnBoneAnimComplete);
                 TargetBone.AddDBEventListener(EventObject.COMPLETE, OnBoneAnimComplete);
             }
         }

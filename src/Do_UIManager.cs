@@ -61,9 +61,8 @@ public class Do_UIManager : MonoBehaviour
     }
     public void ComingTime()
     {
-        // A 0.02 wide window: at 0.05 per second it lasts about 0.4 s, so trigger and heartbeat
-        // fire on several frames.
-        if (s.size < 0.25f && s.size > 0.23f)
+        // Trigger and heartbeat fire once, on the frame the draining bar passes 0.25.
+        if (s.size < 0.25f && s.size + speed * Time.deltaTime >= 0.25f)
         {
             animator.SetTrigger("Camera");
 			//播放心率快的声音

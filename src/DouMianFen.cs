@@ -107,12 +107,12 @@ public class DouMianFen : Common_Item
         }
 
         // After three same-side taps the local z angle is 15 or 345 degrees, so _angleZ reads -345
-        // or -15; that side is then disabled and the other side hinted.
-        if (_angleZ == -345f)
+        // or -15 to the nearest degree; that side is then disabled and the other side hinted.
+        if (Mathf.RoundToInt(_angleZ) == -345)
         {
             TipsAnotherSide(true);
         }
-        else if (_angleZ == -15f)
+        else if (Mathf.RoundToInt(_angleZ) == -15)
         {
             TipsAnotherSide(false);
         }

@@ -70,6 +70,8 @@ public class EggBottomCtrl : MonoBehaviour {
         {
             return;
         }
+        // One throw a turn: the manager's next StartMove frees it again.
+        _isFreeze = true;
         Singleton<Tips_Touch>.Instance.Close();
         _anim.Stop();
         transform.DOMoveY(_originPos.y + 3, 0.3f);

@@ -67,7 +67,7 @@ public class Game_Animations : MonoBehaviour
         animationRight.gameObject.SetActive(true);
         animationRight.Play();
         // playTimes -1 loops forever, so COMPLETE does not fire again.
-        _leftBone.animation.Play("Step", -1);
+        _leftBone.animation.Play(_leftBone.animation.lastAnimationState.name, -1);
         if (_rightBone.animation.animationNames.Contains("Step"))
         {
             _rightBone.animation.Play("Step", 1);
@@ -81,7 +81,7 @@ public class Game_Animations : MonoBehaviour
     private void OnRightBoneAnimComplete(string type, EventObject eventObject)
     {
         _isAnimFinish = true;
-        _rightBone.animation.Play("Step",-1);
+        _rightBone.animation.Play(_rightBone.animation.lastAnimationState.name,-1);
     }
 
     private void OnBtnSkipClick()

@@ -95,9 +95,11 @@ public class MenuMgr : MonoBehaviour
 
     void OnBtnDishesClick(GameObject go)
     {
+        if (_isFreeze)
+            return;
         Debug.Log("菜单菜式按钮音效");
         Singleton<AudioManager>.Instance.PlayEffect("点击过场景音效");
-        // Once a dish is chosen, the tabs stay locked for the rest of this menu's lifetime.
+        // Once a dish is chosen, tabs and dishes stay locked for the rest of this menu's lifetime.
         _isFreeze = true;
         // 关闭手提示
         Singleton<Tips_Touch>.Instance.Close();

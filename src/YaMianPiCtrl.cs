@@ -91,6 +91,9 @@ public class YaMianPiCtrl : MonoBehaviour
     //按下拖拽物体是
     private void OnMouseDrag()
     {
+        // Once on the press the dough stays there; presses only tap it.
+        if (_isMoveComplete)
+            return;
         Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         //物体跟随鼠标位置移动
         transform.position = new Vector3(mousePos.x, mousePos.y, 0);

@@ -213,6 +213,9 @@ public class DoughTests : World
         Assert.Equal(0.4f, T(cut), 3);
         Drag(knife.position, knife.position + Vector3.right * 2);
         Assert.Equal("cutOverWait", S(cut));
+        Hold(knife.position, knife.position + Vector3.left * 2, 2);
+        Assert.Equal("cutOverWait", S(cut));
+        Release();
         Hold(knife.position, knife.position + Vector3.right);
         Assert.Equal("cutOver", S(cut));
         Assert.Equal(0f, L(cut));

@@ -81,7 +81,9 @@ public class EggTartTests : World
         Host.Play(0.3f);
         Assert.Null(GameObject.Find("Egg(Clone)"));
         Tap(L);
+        Tap(L);
         Host.Play(0.3f);
+        Assert.Equal(1, Count("甩鸡蛋音效"));
         GameObject egg = GameObject.Find("Egg(Clone)");
         Assert.Equal(1, Host.Get(egg.GetComponent<DanYeCol>(), "_count"));
         Assert.Null(GameObject.Find("Drop(Clone)"));
@@ -181,7 +183,7 @@ public class EggTartTests : World
             Assert.Equal("DoughFall", Anim(press));
             for (int n = 1; n <= 4; n++)
             {
-                Tap(P);
+                Drag(P, n == 1 ? -P : P);
                 Assert.Equal("Click" + n, Anim(press));
             }
             Host.Play(1.5f);

@@ -235,6 +235,14 @@ public class MacaronTests : World
         Assert.Equal(1, moved(), 3);
         Up(-3, -2, -0.5f);
         Assert.Equal(1.75f, moved(), 3);
+        // the last phase done on the frame of the release: the drags end there
+        Up(-3, -2, 0);
+        Host.MouseDown(new Vector2(3, -2));
+        Host.Frame();
+        Host.MouseMove(new Vector2(3, 1));
+        Host.MouseUp(new Vector2(3, 1));
+        Host.Frame();
+        Assert.Equal(Common_Item.State.wait, ctrl.state);
     }
 
     [Fact]

@@ -100,6 +100,7 @@ public class OrderMenuTests : World
         Host.Frame();
         Transform menuStep = Find("Menu/S0").transform;
         Host.Click(Find(Dishes[dish]));
+        Host.Click(Find(Dishes[dish]));
         Host.Play(1.1f);
         Assert.Equal((Dish)dish, SingletonNormal<GameData>.Instance.CurDish);
         Assert.Null(Find("Menu"));
@@ -107,6 +108,7 @@ public class OrderMenuTests : World
         Transform step = Find("All/Steps" + dish + "/N0").transform;
         Host.Play(3);
         Assert.Equal(scene, SceneManager.GetActiveScene().name);
+        Assert.Single(Debug.Logs, l => l == "sceneName====" + scene);
         Assert.Null(Find("All"));
         Assert.True(step.localPosition == new Vector3(75, 220, 0));
         GameObject gp = GameObject.FindGameObjectWithTag("GameProgress");
