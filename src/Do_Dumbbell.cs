@@ -10,11 +10,11 @@ public class Do_Dumbbell : MonoBehaviour
     private Vector3 point;
     private float rotation = 2;
     private float speed = 1.5f;
-    private bool bb = true;
+    private bool nextPivotLeft = true;
     private bool oncollision;
-    private bool b = false;
+    private bool isTurning = false;
     private Do_UIManager uiManager;
-    private GameObject xx; 
+    private GameObject lastCoin; 
 
     void Awake()
     {
@@ -27,8 +27,8 @@ public class Do_Dumbbell : MonoBehaviour
     void Update()
     {
         Move();
-        // b stays false until the first tap, so the bar is still at level start.
-        if (b)
+        // isTurning stays false until the first tap, so the bar is still at level start.
+        if (isTurning)
         {
             // Degrees per frame: 2 * 1.5 = 3, or 2 * 3 = 6 while the button is held.
             transform.RotateAround(point, new Vector3(0, 0, 1), rotation * speed);
@@ -42,17 +42,17 @@ public class Do_Dumbbell : MonoBehaviour
             // Lets OnCollisionStay2D reverse once more if the tap comes while already touching a
             // wall.
             oncollision = true;
-            b = true;
+            isTurning = true;
             rotation = rotation * (-1);
-            if (bb)
+            if (nextPivotLeft)
             {
                 point = left.position;
-                bb = false;
+                nextPivotLeft = false;
             }
             else
             {
                 point = right.position;
-                bb = true;
+                nextPivotLeft = true;
             }
         }
         if (Input.GetMouseButton(0))
@@ -91,40 +91,39 @@ public class Do_Dumbbell : MonoBehaviour
     {
         if (collision.gameObject.tag == "coin")
         {
-            uiManager.AddText(1);
+            uiManager.AddCoins(1);
             Singleton<AudioManager>.Instance.PlayEffect("吃到金币");
-            // Only the last coin taken is kept, for Delxx to destroy; earlier ones stay
-            // deactivated.
-            xx = collision.gameObject;
+            // Only the last coin taken is kept, for DestroyLastCoin; earlier ones stay deactivated.
+            lastCoin = collision.gameObject;
             collision.gameObject.SetActive(false);
         }
         if (collision.gameObject.tag == "clock")
         {
             Debug.Log("得到闹钟");
             Singleton<AudioManager>.Instance.PlayEffect("吃到时钟");
-            uiManager.AddClovkTime(1);
+            uiManager.AddClockTime(1);
             collision.gameObject.SetActive(false);
         }
     }
 
-    public void SetSpeed()
+    public void StopTurn()
     {
-        // Stops the turn while b stays true.
+        // Stops the turn while isTurning stays true.
         rotation = 0;
     }
-    public void Setb()
+    public void ResetTurn()
     {
         // Back to the start state: still until the next tap, pivot on the left end.
         rotation = 2;
-        b = false;
-        bb = true;
+        isTurning = false;
+        nextPivotLeft = true;
         point = left.position;
     }
-    public void Delxx()
+    public void DestroyLastCoin()
     {
         // Leaves the level now: ResetLevel, later in this frame, must not count it.
-        if (xx != null)
-            xx.transform.SetParent(null);
-        Destroy(xx);
+        if (lastCoin != null)
+            lastCoin.transform.SetParent(null);
+        Destroy(lastCoin);
     }
 }

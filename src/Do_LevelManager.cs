@@ -6,9 +6,9 @@ public class Do_LevelManager : MonoBehaviour
 	public GameObject[] Do_Level;
 	public int index;
 	private int targetcount;
-	private int targetcount1;
+	private int fullTargetCount;
 	public GameObject[] nextLevelUI;
-	private Vector3[] ifself;
+	private Vector3[] startPositions;
 	public Text t;
 	public int maxLevel;
 	public Do_BG bg;
@@ -26,10 +26,10 @@ public class Do_LevelManager : MonoBehaviour
 	void Update()
 	{
 	}
-	public void Settargetcount(int tc)
+	public void Settargetcount(int count)
 	{
-		targetcount = tc;
-		targetcount1 = tc;
+		targetcount = count;
+		fullTargetCount = count;
 	}
 
 	public void Addtargetcount()
@@ -45,7 +45,7 @@ public class Do_LevelManager : MonoBehaviour
 			{
 				maxLevel = index + 1;
 			}
-			SetSpeed();
+			StopDumbbell();
 			//偶数关卡弹广告
 			if ((index + 1) % 2 == 0)
 			{
@@ -61,7 +61,7 @@ public class Do_LevelManager : MonoBehaviour
 		if (index < maxLevel)
 		{
 			// Puts the current level's children back in their start layout before it is hidden.
-			if (ifself != null)
+			if (startPositions != null)
 			{
 				AgainLevel();
 			}
@@ -75,19 +75,18 @@ public class Do_LevelManager : MonoBehaviour
 			PlayerPrefs.SetInt("Do_Level", index);
 			Do_Level[index].SetActive(true);
 			nextLevelUI[0].SetActive(false);
-			ifself = null;
-			Delxx();
-			// Start positions of the new level must be captured here, before AgainLevel reads
-			// ifself.
+			startPositions = null;
+			DestroyLastCoin();
+			// Start positions of the new level must be captured here, before AgainLevel reads them.
 			ResetLevel();
-			Setb1();
+			ResetDumbbellAndTarget();
 			AgainLevel();
 		}
 	}
 	//上一关
 	public void LastLevel()
 	{
-		if (ifself != null)
+		if (startPositions != null)
 		{
 			AgainLevel();
 		}
@@ -100,52 +99,52 @@ public class Do_LevelManager : MonoBehaviour
 		PlayerPrefs.SetInt("Do_Level", index);
 		Do_Level[index].SetActive(true);
 		nextLevelUI[0].SetActive(false);
-		ifself = null;
-		Delxx();
+		startPositions = null;
+		DestroyLastCoin();
 		ResetLevel();
-		Setb1();
+		ResetDumbbellAndTarget();
 		AgainLevel();
 	}
 	//重新开始
 	public void AgainLevel()
 	{
 		bg.SetBg();
-		// targetcount1 keeps the full count, so a retry needs every target again.
-		targetcount = targetcount1;
+		// fullTargetCount keeps the full count, so a retry needs every target again.
+		targetcount = fullTargetCount;
 		for (int i = 0; i < Do_Level[index].transform.childCount; i++)
 		{
 			Do_Level[index].transform.GetChild(i).gameObject.SetActive(true);
-			// ifself must hold one entry per child, in child order, captured by ResetLevel for
-			// this level.
-			Do_Level[index].transform.GetChild(i).transform.position = ifself[i];
+			// startPositions must hold one entry per child, in child order, captured by ResetLevel
+			// for this level.
+			Do_Level[index].transform.GetChild(i).transform.position = startPositions[i];
 			Do_Level[index].transform.GetChild(i).transform.rotation = Quaternion.Euler(0, 0, 0);
 		}
-		Setb1();
+		ResetDumbbellAndTarget();
 	}
-	public void Setb1()
+	public void ResetDumbbellAndTarget()
 	{
 		// Every level needs direct children named "Dumbbell" and "target".
-		Do_Level[index].transform.Find("Dumbbell").GetComponent<Do_Dumbbell>().Setb();
+		Do_Level[index].transform.Find("Dumbbell").GetComponent<Do_Dumbbell>().ResetTurn();
 		Do_Level[index].transform.Find("target").GetComponent<Do_Target>().Settargetcount();
 	}
-	public void Delxx()
+	public void DestroyLastCoin()
 	{
-		Do_Level[index].transform.Find("Dumbbell").GetComponent<Do_Dumbbell>().Delxx();
+		Do_Level[index].transform.Find("Dumbbell").GetComponent<Do_Dumbbell>().DestroyLastCoin();
 	}
-	public void SetSpeed()
+	public void StopDumbbell()
 	{
-		Do_Level[index].transform.Find("Dumbbell").GetComponent<Do_Dumbbell>().SetSpeed();
+		Do_Level[index].transform.Find("Dumbbell").GetComponent<Do_Dumbbell>().StopTurn();
 	}
 	//获取物体的位置数组
 	public void ResetLevel()
 	{
 		// Positions are world space and indexed by child order; reordering children breaks the
 		// reset.
-		ifself = new Vector3[Do_Level[index].transform.childCount];
+		startPositions = new Vector3[Do_Level[index].transform.childCount];
 
 		for (int i = 0; i < Do_Level[index].transform.childCount; i++)
 		{
-			ifself[i] = Do_Level[index].transform.GetChild(i).transform.position;
+			startPositions[i] = Do_Level[index].transform.GetChild(i).transform.position;
 		}
 	}
 }

@@ -6,13 +6,13 @@ using UnityEngine;
 /// </summary>
 public class Do_Target : MonoBehaviour
 {
-	private int index;
+	private int overlapCount;
 	private Transform left;
 	private Transform right;
 	private Vector3 point;
 	public float rotation = 2;
 	public float speed = 3;
-	private bool bb = true;
+	private bool nextPivotLeft = true;
 	private Do_UIManager uiManager;
 	public int targetcount;
 	public Do_LevelManager levelManager;
@@ -37,17 +37,17 @@ public class Do_Target : MonoBehaviour
 
 	void Update()
 	{
-		// index counts bar ends now inside the target; 2 means both.
-		if (index == 2 && Input.GetMouseButtonDown(0))
+		// overlapCount counts bar ends now inside the target; 2 means both.
+		if (overlapCount == 2 && Input.GetMouseButtonDown(0))
 		{
 			Singleton<AudioManager>.Instance.PlayEffect("完成一个哑铃");
-			GameObject pointpaticluleF = GameObject.Find("PlayerRespawn");
-			GameObject pointpaticluleN = GameObject.Find("PlayerRespawn1");
-			pointpaticluleF.transform.localPosition = left.transform.position;
-			pointpaticluleN.transform.localPosition = right.transform.position;
-			pointpaticluleF.GetComponent<ParticleSystem>().Play();
-			pointpaticluleN.GetComponent<ParticleSystem>().Play();
-			uiManager.AddClovkTime(0.2f);
+			GameObject leftParticle = GameObject.Find("PlayerRespawn");
+			GameObject rightParticle = GameObject.Find("PlayerRespawn1");
+			leftParticle.transform.localPosition = left.transform.position;
+			rightParticle.transform.localPosition = right.transform.position;
+			leftParticle.GetComponent<ParticleSystem>().Play();
+			rightParticle.GetComponent<ParticleSystem>().Play();
+			uiManager.AddClockTime(0.2f);
 			levelManager.Addtargetcount();
 			gameObject.SetActive(false);
 			// Restores the colour and sprite each bar end had when it entered.
@@ -56,22 +56,22 @@ public class Do_Target : MonoBehaviour
 			spritel.sprite = pictureL;
 			spriter.sprite = pictureR;
 			// A re-enabled target starts with no overlaps counted.
-			index = 0;
+			overlapCount = 0;
 		}
 	}
 	public void Move()
 	{
-		if (bb)
+		if (nextPivotLeft)
 		{
 			rotation = rotation * (-1);
 			point = left.position;
-			bb = false;
+			nextPivotLeft = false;
 		}
 		else
 		{
 			rotation = rotation * (-1);
 			point = right.position;
-			bb = true;
+			nextPivotLeft = true;
 		}
 
 		// The pivot still alternates on every call, but the turn applies only while active; each
@@ -90,7 +90,7 @@ public class Do_Target : MonoBehaviour
 		}
 		if (collision.gameObject.tag == "dumbbell")
 		{
-			index++;
+			overlapCount++;
 			// "dumbbell" and "dumbbelr" tag the two bar ends; their renderer and sprite are kept
 			// for the restore.
 			spritel = collision.gameObject.GetComponent<SpriteRenderer>();
@@ -98,7 +98,7 @@ public class Do_Target : MonoBehaviour
 		}
 		if (collision.gameObject.tag == "dumbbelr")
 		{
-			index++;
+			overlapCount++;
 			spriter = collision.gameObject.GetComponent<SpriteRenderer>();
 			pictureR = spriter.sprite;
 		}
@@ -107,11 +107,11 @@ public class Do_Target : MonoBehaviour
 	{
 		if (collision.gameObject.tag == "dumbbell")
 		{
-			index--;
+			overlapCount--;
 		}
 		if (collision.gameObject.tag == "dumbbelr")
 		{
-			index--;
+			overlapCount--;
 		}
 	}
 }

@@ -3,8 +3,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 public class Do_UIManager : MonoBehaviour
 {
-    private Scrollbar s;
-    private bool b = false;
+    private Scrollbar timeBar;
+    private bool isTiming = false;
     public float speed = 1;
     private Animator animator;
 	public Button nextLevelbtn;
@@ -14,24 +14,24 @@ public class Do_UIManager : MonoBehaviour
 	private Do_LevelManager level;
 	//失败后弹出的重新开始界面
 	private GameObject againLevel;
-	private Text t;
-	private int t1, t2;
+	private Text coinText;
+	private int coins, savedCoins;
 	//是否已经弹出失败界面
 	private bool _isFail;
 
 	void Start()
     {
-		t = transform.Find("Text").GetComponent<Text>();
+		coinText = transform.Find("Text").GetComponent<Text>();
 		againLevel = transform.Find("AgainLevel").gameObject;
-		s = transform.Find("Scrollbar").GetComponent<Scrollbar>();
+		timeBar = transform.Find("Scrollbar").GetComponent<Scrollbar>();
         animator = GameObject.Find("Camera").GetComponent<Animator>();
 		level = GameObject.Find("Level").GetComponent<Do_LevelManager>();
 
 		nextLevelbtn.onClick.AddListener(() => { NextLevelbtn(); });
 		againLevelbtn.onClick.AddListener(() => { AgainLevelbtn(); });
-		t2 = PlayerPrefs.GetInt("Do_coin");
-		t1 = t2;
-		t.text = t1.ToString();
+		savedCoins = PlayerPrefs.GetInt("Do_coin");
+		coins = savedCoins;
+		coinText.text = coins.ToString();
 		next.onClick.AddListener(() => { NextLevelbtn(); });
 		last.onClick.AddListener(() => { LastLevelbtn(); });
 	}
@@ -39,18 +39,18 @@ public class Do_UIManager : MonoBehaviour
     void Update()
     {
         // The timer drains only after the first tap of a level.
-        if (Input.GetMouseButtonDown(0)) { b = true; }
-        if (b)
+        if (Input.GetMouseButtonDown(0)) { isTiming = true; }
+        if (isTiming)
         {
-            s.size -= speed * Time.deltaTime;
+            timeBar.size -= speed * Time.deltaTime;
         }
 
         // Scrollbar size is clamped to 0..1, so it lands exactly on 0; _isFail limits the fail
         // panel and ad to one per failure.
-        if (s.size == 0 && !_isFail)
+        if (timeBar.size == 0 && !_isFail)
 		{
 			againLevel.SetActive(true);
-			level.SetSpeed();
+			level.StopDumbbell();
 			Singleton<AudioManager>.Instance.PlayEffect("失败");
 			Debug.Log("哑铃游戏失败弹出广告");
 			Singleton<UI_ShowAd>.Instance.Show(true);
@@ -62,7 +62,7 @@ public class Do_UIManager : MonoBehaviour
     public void ComingTime()
     {
         // Trigger and heartbeat fire once, on the frame the draining bar passes 0.25.
-        if (s.size < 0.25f && s.size + speed * Time.deltaTime >= 0.25f)
+        if (timeBar.size < 0.25f && timeBar.size + speed * Time.deltaTime >= 0.25f)
         {
             animator.SetTrigger("Camera");
 			//播放心率快的声音
@@ -70,24 +70,24 @@ public class Do_UIManager : MonoBehaviour
 
 		}
 	}
-    public void AddClovkTime(float time)
+    public void AddClockTime(float time)
     {
         // Clamped at 1, so adding 1 refills the bar.
-        s.size += time;
+        timeBar.size += time;
     }
 
-    public void Setspeed(float sd)
+    public void Setspeed(float newSpeed)
     {
-        speed = sd;
+        speed = newSpeed;
     }
     public void NextLevelbtn()
     {
-		// t1 is coins in this run, t2 the saved total; advancing commits t1, a retry rolls back to
-		// t2.
-		t2 = t1;
-		PlayerPrefs.SetInt("Do_coin", t2);
-		s.size = 1f;
-        b = false;
+		// coins counts this run, savedCoins the saved total; advancing commits coins, a retry rolls
+		// back to savedCoins.
+		savedCoins = coins;
+		PlayerPrefs.SetInt("Do_coin", savedCoins);
+		timeBar.size = 1f;
+        isTiming = false;
         // At 0.05 per second a full bar lasts 20 s without clocks.
         Setspeed(0.05f);
 		level.NextLevel();
@@ -95,29 +95,29 @@ public class Do_UIManager : MonoBehaviour
 	}
     public void LastLevelbtn()
     {
-		s.size = 1f;
-		b = false;
+		timeBar.size = 1f;
+		isTiming = false;
 		Setspeed(0.05f);
 		level.LastLevel();
 		_isFail = false;
 	}
     public void AgainLevelbtn()
 	{
-		t1 = t2;
-		t.text = t1.ToString();
-		b = false;
-		s.size = 1f;
+		coins = savedCoins;
+		coinText.text = coins.ToString();
+		isTiming = false;
+		timeBar.size = 1f;
 		againLevel.SetActive(false);
 		level.AgainLevel();
 		_isFail = false;
     }
-	public void AddText(int xin)
+	public void AddCoins(int count)
 	{
 		// Coins count only on the furthest level reached, not on replays of earlier ones.
 		if (level.maxLevel <= level.index + 1)
 		{
-			t1 += xin;
-			t.text = t1.ToString();
+			coins += count;
+			coinText.text = coins.ToString();
 		}
 	}
 	//返回游戏入口界面

@@ -7,7 +7,7 @@ public class Dumbbell : MonoBehaviour
     private Vector3 point;
     private float rotation = 2;
     private float speed = 1f;
-    private bool bb = true;
+    private bool nextPivotLeft = true;
     private UIManager uiManager;
 
     void Start()
@@ -31,15 +31,15 @@ public class Dumbbell : MonoBehaviour
         {
             // A tap reverses the turn and hands the pivot to the other end.
             rotation = rotation * (-1);
-            if (bb)
+            if (nextPivotLeft)
             {
                 point = left.position;
-                bb = false;
+                nextPivotLeft = false;
             }
             else
             {
                 point = right.position;
-                bb = true;
+                nextPivotLeft = true;
             }
         }
         if (Input.GetMouseButton(0))
@@ -71,7 +71,7 @@ public class Dumbbell : MonoBehaviour
         }
         if (collision.gameObject.tag == "clock")
         {
-            uiManager.AddClovkTime(1);
+            uiManager.AddClockTime(1);
             Destroy(collision.gameObject);
         }
     }

@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class Target : MonoBehaviour
 {
-    private int index;
+    private int overlapCount;
     private Transform left;
     private Transform right;
     private Vector3 point;
     public float rotation = 2;
     public float speed = 3;
-    private bool bb = true;
+    private bool nextPivotLeft = true;
     private UIManager uiManager;
     void Start()
     {
@@ -23,26 +23,26 @@ public class Target : MonoBehaviour
     {
         // Two overlapping "dumbbell" colliders plus a tap clears the target and adds 0.2 to the
         // timer.
-        if (index == 2 && Input.GetMouseButtonDown(0))
+        if (overlapCount == 2 && Input.GetMouseButtonDown(0))
         {
             Debug.Log("消除");
-            uiManager.AddClovkTime(0.2f);
+            uiManager.AddClockTime(0.2f);
             Destroy(gameObject);
         }
     }
     public void Move()
     {
-        if (bb)
+        if (nextPivotLeft)
         {
             rotation = rotation * (-1);
             point = left.position;
-            bb = false;
+            nextPivotLeft = false;
         }
         else
         {
             rotation = rotation * (-1);
             point = right.position;
-            bb = true;
+            nextPivotLeft = true;
         }
         // Each step turns 2 * 3 = 6 degrees about the new pivot, with the sign alternating.
         transform.RotateAround(point, new Vector3(0, 0, 1), rotation * speed);
@@ -56,14 +56,14 @@ public class Target : MonoBehaviour
         }
         if (collision.gameObject.tag == "dumbbell")
         {
-            index++;
+            overlapCount++;
         }
     }
     void OnTriggerExit2D(Collider2D collision)
     {
         if (collision.gameObject.tag == "dumbbell")
         {
-            index--;
+            overlapCount--;
         }
     }
 }
