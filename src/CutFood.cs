@@ -111,10 +111,10 @@ public class CutFood : MonoBehaviour
                     case CutType.fromTo:
                         // fromTo grabs the knife object; ReadyToCut switches the food's collider
                         // off for this type so the ray can reach the knife.
-                        if (hit.collider.gameObject == objWith.gameObject)
+                        if (hit.collider.gameObject == objWith)
                         {
-                            Debug.Log("点中" + (objWith.gameObject).name);
-                            objTouch = (objWith);
+                            Debug.Log("点中" + objWith.name);
+                            objTouch = objWith;
                             // Keep the grab offset so the dragged object does not jump to the
                             // pointer.
                             disToObjTouch = Camera.main.ScreenToWorldPoint(Input.mousePosition) - objTouch.transform.position;
@@ -126,8 +126,8 @@ public class CutFood : MonoBehaviour
                         // type.
                         if (hit.collider.gameObject == food.gameObject)
                         {
-                            Debug.Log("点中" + (food.gameObject).name);
-                            objTouch = (food.gameObject);
+                            Debug.Log("点中" + food.gameObject.name);
+                            objTouch = food.gameObject;
                             disToObjTouch = Camera.main.ScreenToWorldPoint(Input.mousePosition) - objTouch.transform.position;
                             cutState = (cutState == CutState.cutOverWait ? CutState.cutOver : CutState.cutting);
                         }
@@ -551,7 +551,7 @@ public class CutFood : MonoBehaviour
             objWith.SetActive(false);
         }
         objWith = data.objWith;
-        objWith.SetActive(true); ;
+        objWith.SetActive(true);
 
         objWith.transform.localRotation = Quaternion.Euler(data.knifeAngle);
         objWith.transform.localPosition = data.knifePos;
@@ -568,40 +568,31 @@ public class CutFood : MonoBehaviour
         switch (data.cutDirection)
         {
             case CutDirection.upDown:
-                Vector2 knifePos = data.knifePos + (Vector2)transform.position;
                 break;
             case CutDirection.leftRight:
-                Vector2 knifePos1 = data.knifePos + (Vector2)transform.position;
                 break;
             case CutDirection.up:
-                Vector2 knifePos2 = data.knifePos + (Vector2)transform.position;
-                Singleton<Tips_Touch>.Instance.Show(knifePos2, MoveType.up);
+                Singleton<Tips_Touch>.Instance.Show(data.knifePos + (Vector2)transform.position, MoveType.up);
                 break;
             case CutDirection.down:
-                Vector2 knifePos3 = data.knifePos + (Vector2)transform.position;
-                Singleton<Tips_Touch>.Instance.Show(knifePos3, MoveType.down);
+                Singleton<Tips_Touch>.Instance.Show(data.knifePos + (Vector2)transform.position, MoveType.down);
                 break;
             case CutDirection.left:
-                Vector2 knifePos4 = data.knifePos + (Vector2)transform.position;
-                Singleton<Tips_Touch>.Instance.Show(knifePos4, MoveType.left);
+                Singleton<Tips_Touch>.Instance.Show(data.knifePos + (Vector2)transform.position, MoveType.left);
                 break;
             case CutDirection.right:
-                Vector2 knifePos5 = data.knifePos + (Vector2)transform.position;
-                Singleton<Tips_Touch>.Instance.Show(knifePos5, MoveType.right);
+                Singleton<Tips_Touch>.Instance.Show(data.knifePos + (Vector2)transform.position, MoveType.right);
                 break;
             case CutDirection.unlimited:
                 // The click hint sits 2 units left of the knife point, the side the unlimited
                 // phase reads the pointer from.
-                Vector2 knifePos6 = data.knifePos + (Vector2)transform.position + Vector2.left * 2;
-                Singleton<Tips_Touch>.Instance.ShowClick(knifePos6);
+                Singleton<Tips_Touch>.Instance.ShowClick(data.knifePos + (Vector2)transform.position + Vector2.left * 2);
                 break;
             case CutDirection.LeftUpToRightDown:
-                Vector2 knifePos7 = data.knifePos + (Vector2)transform.position;
-                Singleton<Tips_Touch>.Instance.Show(knifePos7, MoveType.LeftUpToRightDown);
+                Singleton<Tips_Touch>.Instance.Show(data.knifePos + (Vector2)transform.position, MoveType.LeftUpToRightDown);
                 break;
             case CutDirection.RightUpToLeftDown:
-                Vector2 knifePos8 = data.knifePos + (Vector2)transform.position;
-                Singleton<Tips_Touch>.Instance.Show(knifePos8, MoveType.RightUpToLeftDown);
+                Singleton<Tips_Touch>.Instance.Show(data.knifePos + (Vector2)transform.position, MoveType.RightUpToLeftDown);
                 break;
         }
 

@@ -90,7 +90,7 @@ public class CutPressDough : MonoBehaviour
             // before it is destroyed.
             SingletonMono<WaitToDoSomething>.Instance.WaitForTimeToDo(2, () => {
 
-                Destroy(_goCurStep.gameObject);
+                Destroy(_goCurStep);
 
                 _goCurStep = Instantiate(_goPreDoughs[_index]);
 

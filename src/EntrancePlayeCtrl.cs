@@ -111,17 +111,17 @@ public class EntrancePlayeCtrl : MonoBehaviour
     }
     void UpdateGotoMiddle()
     {
-        Vector2 currentPostion = transform.position;
+        Vector2 currentPosition = transform.position;
         // Flips the sprite to face the target. When x equals TargetPos.x, both checks pass and the
         // character ends facing left (scale -1).
-        if (currentPostion.x >= TargetPos.x)
+        if (currentPosition.x >= TargetPos.x)
         {
             if (transform.localScale.x < 0)
             {
                 transform.localScale = new Vector3(1, 1, 1);
             }
         }
-        if (currentPostion.x <= TargetPos.x)
+        if (currentPosition.x <= TargetPos.x)
         {
             if (transform.localScale.x > 0)
             {
@@ -131,10 +131,10 @@ public class EntrancePlayeCtrl : MonoBehaviour
 
         // At 6 units per second, a frame of about 0.0167 s moves about 0.1 units. The step below
         // 0.01 only happens on the last frame before arrival.
-        Vector2 currentPos = Vector2.MoveTowards(currentPostion, TargetPos, Time.deltaTime * 6);
-        transform.position = currentPos;
+        Vector2 nextPos = Vector2.MoveTowards(currentPosition, TargetPos, Time.deltaTime * 6);
+        transform.position = nextPos;
 
-        if ((currentPostion - currentPos).magnitude <= 0.01f)
+        if ((currentPosition - nextPos).magnitude <= 0.01f)
         {
             // Snaps to the exact target, so the door animation lines up whatever the last frame's
             // leftover distance was.

@@ -64,7 +64,7 @@ public class LaoMianPiCtrl : Common_Item
         {
             Debug.Log(hit.collider.gameObject);
 
-            var pos = (Vector2)Camera.main.ScreenToWorldPoint((Vector3)Input.mousePosition);
+            var pos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
             GameObject go = Instantiate(prefIron);
             go.transform.position = pos;
 

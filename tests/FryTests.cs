@@ -7,7 +7,7 @@ using Xunit;
 using static SceneKit;
 using Armature = DragonBones.UnityArmatureComponent;
 
-// Job 8: frying (炸油条), its heat rules and the oil bottle.
+// Frying (炸油条), its heat rules and the oil bottle.
 public class FryTests : World
 {
     static readonly Sprite Cooked = new Sprite();
