@@ -124,7 +124,7 @@ public class BakeMgr : MonoBehaviour
     {
         _doorOpen.SetActive(false);
         _doorClose.SetActive(true);
-        _doorClose.transform.DORotate(new Vector3(0,0,0), 0.2f);
+        _doorClose.transform.DORotate(Vector3.zero, 0.2f);
         _btnOpen.enabled = true;
         // The click hint is placed one unit above the button.
         Tips_Touch.Instance.ShowClick(_btnOpen.transform.position + Vector3.up);

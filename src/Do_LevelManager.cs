@@ -117,7 +117,7 @@ public class Do_LevelManager : MonoBehaviour
 			// startPositions must hold one entry per child, in child order, captured by ResetLevel
 			// for this level.
 			Do_Level[index].transform.GetChild(i).transform.position = startPositions[i];
-			Do_Level[index].transform.GetChild(i).transform.rotation = Quaternion.Euler(0, 0, 0);
+			Do_Level[index].transform.GetChild(i).transform.rotation = Quaternion.identity;
 		}
 		ResetDumbbellAndTarget();
 	}

@@ -183,7 +183,7 @@ public class DouMianFen : Common_Item
     {
         // Resetting rotation and _angleZ together keeps the side checks in step with the actual
         // tilt.
-        transform.localEulerAngles = new Vector3(0, 0, 0);//如果一次就成功,会导致_angleZ无法变化，所以这里设为0很重要
+        transform.localEulerAngles = Vector3.zero;//如果一次就成功,会导致_angleZ无法变化，所以这里设为0很重要
         _angleZ = 0;
         _curCount = 0;
 
