@@ -156,7 +156,7 @@ public class DaoMianJiangCtrl : Common_Item
     //失败骨骼动画完成
     private void OnFailAnimComplete(string type, EventObject eventObject)
     {
-        Restart2();
+        RestartAfterOverflow();
     }
 
     //完成一次倒面酱
@@ -199,11 +199,11 @@ public class DaoMianJiangCtrl : Common_Item
         //生成新的饼干器皿
         _curTarget = Instantiate(PreTarget);
         //饼干器皿生成完成后重启
-        Restart1();
+        RestartWithNewTarget();
     }
 
     //重启
-    private void Restart1()
+    private void RestartWithNewTarget()
     {
         _curMoveLength = 0;
         _targetMoveLength = 0;
@@ -217,7 +217,7 @@ public class DaoMianJiangCtrl : Common_Item
     /// Reset after an overflow: the same target returns to its empty pose and the count stays
     /// unchanged.
     /// </summary>
-    private void Restart2()
+    private void RestartAfterOverflow()
     {
         _curMoveLength = 0;
         _targetMoveLength = 0;

@@ -13,7 +13,7 @@ public class Fry_OpenFire : MonoBehaviour
         MessageCenter.AddMsgListener("OPEN_FIRE", OpenFire);
         MessageCenter.AddMsgListener("CLOSE_FIRE", CloseFire);
         MessageCenter.AddMsgListener("ADD_FIRE", AddFire);
-        MessageCenter.AddMsgListener("REDUCE_FIRE", RecudeFire);
+        MessageCenter.AddMsgListener("REDUCE_FIRE", ReduceFire);
 
         shapeModule = GetComponent<ParticleSystem>().shape;
     }
@@ -23,7 +23,7 @@ public class Fry_OpenFire : MonoBehaviour
         MessageCenter.RemoveMsgListener("OPEN_FIRE", OpenFire);
         MessageCenter.RemoveMsgListener("CLOSE_FIRE", CloseFire);
         MessageCenter.RemoveMsgListener("ADD_FIRE", AddFire);
-        MessageCenter.RemoveMsgListener("REDUCE_FIRE", RecudeFire);
+        MessageCenter.RemoveMsgListener("REDUCE_FIRE", ReduceFire);
     }
 
     void OpenFire(MessageEntity msgEntity)
@@ -40,7 +40,7 @@ public class Fry_OpenFire : MonoBehaviour
         // Each step changes the radius by 0.5.
         shapeModule.radius += 0.5F;
     }
-    void RecudeFire(MessageEntity msgEntity)
+    void ReduceFire(MessageEntity msgEntity)
     {
         shapeModule.radius -= 0.5F;
     }

@@ -22,12 +22,12 @@ public class ProgressCanvasMgr : MonoBehaviour
     {
         // Survives scene loads, so it can load the next scene after the menu scene is gone.
         DontDestroyOnLoad(this.gameObject);
-        MessageCenter.AddMsgListener("SHOW_PROGRESS", OnShowProgerss);
+        MessageCenter.AddMsgListener("SHOW_PROGRESS", OnShowProgress);
     }
 
     void OnDestroy()
     {
-        MessageCenter.RemoveMsgListener("SHOW_PROGRESS", OnShowProgerss);
+        MessageCenter.RemoveMsgListener("SHOW_PROGRESS", OnShowProgress);
     }
 
     void OnEnable()
@@ -46,7 +46,7 @@ public class ProgressCanvasMgr : MonoBehaviour
         StopAllCoroutines();
     }
 
-    void OnShowProgerss(MessageEntity msgEntity)
+    void OnShowProgress(MessageEntity msgEntity)
     {
         _count++;
         // The ad is shown only on the first request in this object's lifetime, which spans scenes.
